@@ -27,6 +27,7 @@ using View = Android.Views.View;
 using DotBlog;
 using DotBlog.Renderer;
 
+[assembly: ExportRenderer(typeof(CustomWebView), typeof(DotBlog.Droid.Renderer.DotBlogRenderer))]
 namespace DotBlog.Droid.Renderer
 {
     public class DotBlogRenderer : WebViewRenderer
