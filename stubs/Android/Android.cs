@@ -235,7 +235,7 @@ namespace Android.Content
 
         public Intent PutExtra(string name, IParcelable[] value)
         {
-            extras[name] = "[" + string.Join(", ", value.AsEnumerable()) + "]";
+            extras[name] = value;
             return this;
         }
 
@@ -246,8 +246,10 @@ namespace Android.Content
             type != null ? $"typ={type}" : null,
             Data != null ? $"dat={Data}" : null,
             flags != 0 ? $"flg={flags}" : null,
-            extras.Count > 0 ? $"extras={{{string.Join(", ", extras.Select(extra => $"{extra.Key}={extra.Value}"))}}}" : null
+            extras.Count > 0 ? $"extras={{{string.Join(", ", extras.Select(extra => $"{extra.Key}={Describe(extra.Value)}"))}}}" : null
         }.Where(part => part != null)) + " }";
+
+        static object Describe(object extra) => extra is IParcelable[] list ? "[" + string.Join(", ", list.AsEnumerable()) + "]" : extra;
     }
 }
 
