@@ -33,7 +33,7 @@ namespace Xamarin.Forms
 
         public static void Init(Context activity, Bundle bundle)
         {
-            var services = new AndroidPlatformServices(ticker);
+            var services = new AndroidPlatformServices();
             Device.PlatformServices = services;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(services);
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
@@ -60,10 +60,6 @@ namespace Xamarin.Forms
 
         class AndroidPlatformServices : IPlatformServices, ISystemResourcesProvider
         {
-            readonly Ticker ticker;
-
-            public AndroidPlatformServices(Ticker ticker) => this.ticker = ticker;
-
             public bool IsInvokeRequired => false;
 
             public string RuntimePlatform => Device.Android;
@@ -168,7 +164,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public class FormsAppCompatActivity : Activity
     {
-        readonly List<IVisualElementRenderer> renderers = new List<IVisualElementRenderer>();
         Application application;
         Page page;
 
@@ -196,12 +191,11 @@ namespace Xamarin.Forms.Platform.Android
             if (page != null)
             {
                 page.SendDisappearing();
-                foreach (var renderer in renderers)
+                foreach (var renderer in Platform.Renderers.Values)
                 {
-                    Platform.Renderers.Remove(renderer.Element);
                     renderer.Dispose();
                 }
-                renderers.Clear();
+                Platform.Renderers.Clear();
             }
 
             page = newPage;
@@ -217,7 +211,6 @@ namespace Xamarin.Forms.Platform.Android
                 var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, this);
                 if (renderer == null) continue;
 
-                renderers.Add(renderer);
                 Platform.Renderers[element] = renderer;
                 renderer.SetElement(element);
             }
