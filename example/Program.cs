@@ -63,7 +63,7 @@ void Handle(string[] e)
         case "refresh": Page().FindByName<RefreshView>("myRefreshView").IsRefreshing = true; break;
         case "back": activity.OnBackPressed(); break;
         case "open": NativeWebView().Follow(e[1], e.ElementAtOrDefault(2)); break;
-        case "fail": NativeWebView().Follow(e[1], fails: true); break;
+        case "fail": NativeWebView().Follow(e[1], failing: e.ElementAtOrDefault(2) ?? e[1]); break;
         case "type": NativeWebView().CallJavascriptInterface("jsBridge", "getUsernamePassword", e[1], e[2]); break;
         case "alert": NativeWebView().Alert(string.Join(" ", e.Skip(1))); break;
         case "popup": NativeWebView().OpenWindow(e[1]); break;

@@ -29,24 +29,24 @@ namespace DotBlog.Tests
         {
             var output = Run(Offline, "online");
 
-            Assert.StartsWith("screen (MainPage): web - visible, banner shown, progress hidden 0.9\n", output);
+            Assert.StartsWith("screen (MainPage): web - hidden, banner shown, progress hidden 0.9\n", output);
             Assert.EndsWith($"\nscreen (NavigationPage): web {Site}Accueil visible, banner hidden, progress hidden 0.9\n", output);
         }
 
         [Fact]
         public void Job03_NetworkLostAndBackHidesAndShowsTheWebView()
         {
-            Assert.EndsWith(
-                $"\nscreen (MainPage): web {Site}Accueil hidden, banner shown, progress hidden 0.9\n" +
-                $"screen (MainPage): web {Site}Accueil visible, banner hidden, progress hidden 0.9\n",
-                Run(Online, "offline", "online"));
+            var output = Run(Online, $"open {Site}Releves", "offline", "online");
+
+            Assert.Contains($"\nscreen (MainPage): web {Site}Releves hidden, banner shown, progress hidden 0.9\n", output);
+            Assert.EndsWith($"\nscreen (MainPage): web {Site}Accueil visible, banner hidden, progress hidden 0.9\n", output);
         }
 
         [Fact]
         public void Job04_RetryBuildsAFreshPage()
         {
             Assert.EndsWith($"\nscreen (NavigationPage): web {Site}Accueil visible, banner hidden, progress hidden 0.9\n", Run(Online, "retry"));
-            Assert.EndsWith("\nscreen (NavigationPage): web - visible, banner shown, progress hidden 0.9\n", Run(Offline, "retry"));
+            Assert.EndsWith("\nscreen (NavigationPage): web - hidden, banner shown, progress hidden 0.9\n", Run(Offline, "retry"));
         }
 
         [Fact]
@@ -88,6 +88,10 @@ namespace DotBlog.Tests
 
             Assert.Contains($"web {Site}Releves hidden", output);
             Assert.EndsWith($"\nscreen (MainPage): web {Site}Releves visible, banner hidden, progress hidden 0.9\n", output);
+
+            // Only the page's own failure counts: a failed image leaves the page shown.
+            Assert.EndsWith($"\nscreen (MainPage): web {Site}Documents visible, banner hidden, progress hidden 0.9\n",
+                Run(Online, $"open {Site}Releves", $"fail {Site}Documents {Site}img/logo.png"));
         }
 
         [Fact]

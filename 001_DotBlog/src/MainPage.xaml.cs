@@ -54,8 +54,8 @@ namespace DotBlog
          
         private void checkInternet()
         {
-            DbWeb.IsVisible = true;
             IsInternetOk = Connectivity.NetworkAccess == NetworkAccess.Internet;
+            DbWeb.IsVisible = IsInternetOk;
              
         }
 
@@ -84,7 +84,9 @@ namespace DotBlog
                 {
                     if (!failed)
                     {
-                        DbWeb.Uri = "https://espaceclient.example/Accueil";
+                        // Uri is read only when the renderer attaches and holds this address already;
+                        // each new Source is a change that the renderer loads.
+                        DbWeb.Source = "https://espaceclient.example/Accueil";
                     }
                     else
                     {

@@ -1,9 +1,10 @@
 // Stand-in for Xamarin.Forms' Android platform: Forms.Init, FormsAppCompatActivity, the renderers' base classes
 // and [ExportRenderer]. It shows the app's pages as a device would, without a screen: the pages get Appearing and
-// Disappearing, the registered renderers get their elements, animations run their frames while the main thread
-// is idle, and an alert is written as one line on standard output.
+// Disappearing, the registered renderers get their elements and load each new Source, animations run their frames
+// while the main thread is idle, and an alert is written as one line on standard output.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -150,15 +151,23 @@ namespace Xamarin.Forms.Platform.Android
             if (Control == null) Control = new AWebView(Context);
             if (e.OldElement != null) e.OldElement.ReloadRequested -= OnReloadRequested;
             if (e.NewElement != null) e.NewElement.ReloadRequested += OnReloadRequested;
+            if (e.OldElement != null) e.OldElement.PropertyChanged -= OnElementPropertyChanged;
+            if (e.NewElement != null) e.NewElement.PropertyChanged += OnElementPropertyChanged;
         }
 
         void OnReloadRequested(object sender, EventArgs e) => Control.Reload();
+
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == WebView.SourceProperty.PropertyName && Element.Source is UrlWebViewSource source) Control.LoadUrl(source.Url);
+        }
 
         public void Dispose() => Dispose(true);
 
         protected virtual void Dispose(bool disposing)
         {
             if (disposing && Element != null) Element.ReloadRequested -= OnReloadRequested;
+            if (disposing && Element != null) Element.PropertyChanged -= OnElementPropertyChanged;
         }
     }
 

@@ -33,6 +33,8 @@ namespace Android.Webkit
     public interface IWebResourceRequest
     {
         Uri Url { get; }
+
+        bool IsForMainFrame { get; }
     }
 
     public enum ClientError
@@ -221,43 +223,44 @@ namespace Android.Webkit
 
         public void GoBack()
         {
-            if (CanGoBack()) Show(--index, false);
+            if (CanGoBack()) Show(--index, null);
         }
 
         public void Reload()
         {
-            if (index >= 0) Show(index, false);
+            if (index >= 0) Show(index, null);
         }
 
-        public void LoadUrl(string url) => Load(url, url, false);
+        public void LoadUrl(string url) => Load(url, url, null);
 
-        void Load(string url, string landsOn, bool fails)
+        void Load(string url, string landsOn, string failing)
         {
             if (url == "") return;
 
             history.RemoveRange(index + 1, history.Count - index - 1);
             history.Add((url, landsOn));
-            Show(++index, fails);
+            Show(++index, failing);
         }
 
         /// <summary>
-        /// Loads a history entry, calling the client as a device does.
+        /// Loads a history entry, calling the client as a device does; failing is the page or one of its resources.
         /// </summary>
-        void Show(int entry, bool fails)
+        void Show(int entry, string failing)
         {
             var (original, url) = history[entry];
             WebViewClient.OnPageStarted(this, original, null);
             WebViewClient.OnLoadResource(this, original);
-            if (fails) WebViewClient.OnReceivedError(this, new ResourceRequest(original), new WebResourceError());
+            if (failing != null) WebViewClient.OnReceivedError(this, new ResourceRequest(failing, failing == original), new WebResourceError());
             WebViewClient.OnPageFinished(this, url);
         }
 
         /// <summary>
-        /// The page's side: it follows a link to url, which the server may redirect to redirectedTo, or whose load fails.
+        /// The page's side: it follows a link to url, which the server may redirect to redirectedTo; the load of failing
+        /// (url itself, or a resource of the page such as an image) fails.
         /// </summary>
-        public void Follow(string url, string redirectedTo = null, bool fails = false)
+        public void Follow(string url, string redirectedTo = null, string failing = null)
         {
-            if (!WebViewClient.ShouldOverrideUrlLoading(this, new ResourceRequest(url))) Load(url, redirectedTo ?? url, fails);
+            if (!WebViewClient.ShouldOverrideUrlLoading(this, new ResourceRequest(url))) Load(url, redirectedTo ?? url, failing);
         }
 
         /// <summary>
@@ -303,9 +306,15 @@ namespace Android.Webkit
 
         class ResourceRequest : IWebResourceRequest
         {
-            public ResourceRequest(string url) => Url = Uri.Parse(url);
+            public ResourceRequest(string url, bool isForMainFrame = true)
+            {
+                Url = Uri.Parse(url);
+                IsForMainFrame = isForMainFrame;
+            }
 
             public Uri Url { get; }
+
+            public bool IsForMainFrame { get; }
         }
 
         class FileChooserCallback : Java.Lang.Object, IValueCallback

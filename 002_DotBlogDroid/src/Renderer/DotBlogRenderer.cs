@@ -186,14 +186,21 @@ namespace DotBlog.Droid.Renderer
             try
             {
                 FileOutputStream outs = new FileOutputStream(myFilePath);
-                outs.Write(stream.ToArray());
+                try
+                {
+                    outs.Write(stream.ToArray());
 
-                outs.Flush();
-                outs.Close();
+                    outs.Flush();
+                }
+                finally
+                {
+                    outs.Close();
+                }
             }
             catch (System.Exception e)
             {
                 e.ToString();
+                return;
             }
 
             if (myFilePath.Exists() && contentType != "application/html")
@@ -406,7 +413,10 @@ namespace DotBlog.Droid.Renderer
 
         public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
         {
-            isPageError = true;
+            if (request.IsForMainFrame)
+            {
+                isPageError = true;
+            }
         }
 
         public override void OnReceivedError(WebView view, [Android.Runtime.GeneratedEnum] ClientError errorCode, string description, string failingUrl)
@@ -416,7 +426,10 @@ namespace DotBlog.Droid.Renderer
 
         public override void OnReceivedHttpError(WebView view, IWebResourceRequest request, WebResourceResponse errorResponse)
         {
-            isPageError = true;
+            if (request.IsForMainFrame)
+            {
+                isPageError = true;
+            }
         }
 
         public override void OnLoadResource(WebView view, string url)
