@@ -149,10 +149,16 @@ namespace Xamarin.Forms.Platform.Android
         protected virtual void OnElementChanged(ElementChangedEventArgs<WebView> e)
         {
             if (Control == null) Control = new AWebView(Context);
-            if (e.OldElement != null) e.OldElement.ReloadRequested -= OnReloadRequested;
-            if (e.NewElement != null) e.NewElement.ReloadRequested += OnReloadRequested;
-            if (e.OldElement != null) e.OldElement.PropertyChanged -= OnElementPropertyChanged;
-            if (e.NewElement != null) e.NewElement.PropertyChanged += OnElementPropertyChanged;
+            if (e.OldElement != null)
+            {
+                e.OldElement.ReloadRequested -= OnReloadRequested;
+                e.OldElement.PropertyChanged -= OnElementPropertyChanged;
+            }
+            if (e.NewElement != null)
+            {
+                e.NewElement.ReloadRequested += OnReloadRequested;
+                e.NewElement.PropertyChanged += OnElementPropertyChanged;
+            }
         }
 
         void OnReloadRequested(object sender, EventArgs e) => Control.Reload();
@@ -166,8 +172,11 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing && Element != null) Element.ReloadRequested -= OnReloadRequested;
-            if (disposing && Element != null) Element.PropertyChanged -= OnElementPropertyChanged;
+            if (disposing && Element != null)
+            {
+                Element.ReloadRequested -= OnReloadRequested;
+                Element.PropertyChanged -= OnElementPropertyChanged;
+            }
         }
     }
 
