@@ -15,15 +15,15 @@ namespace DotBlog.Renderer
 
         public static readonly BindableProperty UriProperty = //BindableProperty to use as binding in an xaml
             BindableProperty.Create(nameof(Uri), typeof(string), typeof(CustomWebView), null, BindingMode.OneWay,
-                propertyChanged: ItemsSourcePropertyChanged);
+                propertyChanged: UriPropertyChanged);
 
         private Action<string> action;
 
-        private bool i;
+        private bool canGoBack;
 
         public bool CCanGoBack
         {
-            set { i = value; }
+            set { canGoBack = value; }
         }
 
         public event EventHandler<EventArgs> GoBackOnNativeEventListener;
@@ -50,7 +50,7 @@ namespace DotBlog.Renderer
         /// <summary>
         /// Fires when Uri is set to a new value; newValue is expected to be a string here.
         /// </summary>
-        static void ItemsSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        static void UriPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var view = (CustomWebView) bindable;
             if (view != null)
