@@ -14,7 +14,7 @@ namespace DotBlog
         public static bool AuthentificationReleased = false;
         public static bool failed = false;
         public static int NavigationIndex = 0;
-        public static int NavigationIndexLBF = 0;
+        public static int CurrentNavigationIndex = 0;
         
         private bool isInternetOk;
         private bool _isBackPressed = false;
@@ -144,8 +144,8 @@ namespace DotBlog
         {
             // Goes back in the web view while the recorded navigation depth is above its floor;
             // that floor is NavigationIndex once AuthentificationReleased is set, and zero before.
-            if ((AuthentificationReleased == true && NavigationIndexLBF > NavigationIndex)
-                || (AuthentificationReleased == false && NavigationIndexLBF > 0))
+            if ((AuthentificationReleased == true && CurrentNavigationIndex > NavigationIndex)
+                || (AuthentificationReleased == false && CurrentNavigationIndex > 0))
             {
                 DbWeb.GoBack();
                 return true;

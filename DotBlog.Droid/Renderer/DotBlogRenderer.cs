@@ -357,7 +357,7 @@ namespace DotBlog.Droid.Renderer
         {
             base.OnPageFinished(view, url);
 
-            MainPage.NavigationIndexLBF = view.CopyBackForwardList().CurrentIndex;
+            MainPage.CurrentNavigationIndex = view.CopyBackForwardList().CurrentIndex;
 
             if (isPageError)
             {
