@@ -59,7 +59,7 @@ void Handle(string[] e)
     {
         case "offline": Connectivity.NetworkAccess = NetworkAccess.None; break;
         case "online": Connectivity.NetworkAccess = NetworkAccess.Internet; break;
-        case "retry": Page().FindByName<Button>("ButtonrRefresh").SendClicked(); break;
+        case "retry": Page().FindByName<Button>("ButtonRefresh").SendClicked(); break;
         case "refresh": Page().FindByName<RefreshView>("myRefreshView").IsRefreshing = true; break;
         case "back": activity.OnBackPressed(); break;
         case "open": NativeWebView().Follow(e[1], e.ElementAtOrDefault(2)); break;
