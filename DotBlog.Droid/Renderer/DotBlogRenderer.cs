@@ -54,7 +54,7 @@ namespace DotBlog.Droid.Renderer
             if (e.OldElement != null)
             {
                 Control.RemoveJavascriptInterface("jsBridge");
-                ((e.OldElement as CustomWebView)).Cleanup();
+                (e.OldElement as CustomWebView).Cleanup();
             }
 
             if (e.NewElement != null)
@@ -95,7 +95,7 @@ namespace DotBlog.Droid.Renderer
                     Intent chooserIntent = Intent.CreateChooser(fileIntent, "Sélection du document ...");
                     chooserIntent.PutExtra(Intent.ExtraInitialIntents, new Intent[] { takePictureIntent });
 
-                    ((Activity)(MainActivity)Context).StartActivityForResult(chooserIntent, MainActivity.FILECHOOSER_RESULTCODE);
+                    ((MainActivity)Context).StartActivityForResult(chooserIntent, MainActivity.FILECHOOSER_RESULTCODE);
                 }));
 
                 
@@ -371,7 +371,7 @@ namespace DotBlog.Droid.Renderer
                 view.Visibility = Android.Views.ViewStates.Visible;
 
                 UrlWebViewSource source = new UrlWebViewSource { Url = url };
-                WebNavigatedEventArgs webEvent = new WebNavigatedEventArgs(WebNavigationEvent.NewPage, (WebViewSource)source, url, WebNavigationResult.Success);
+                WebNavigatedEventArgs webEvent = new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success);
 
                  _renderer.ElementController.SendNavigated(webEvent);
                 
