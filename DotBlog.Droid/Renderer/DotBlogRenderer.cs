@@ -149,11 +149,7 @@ namespace DotBlog.Droid.Renderer
 
                 var response = await client.SendAsync(http);
 
-                var t = await response.Content.ReadAsStringAsync();
-                var stream = await response.Content.ReadAsStreamAsync();
-
                 byte[] content = await response.Content.ReadAsByteArrayAsync();
-                var filename = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), fileName);
 
                 MemoryStream strm = new MemoryStream(content);
 
@@ -167,14 +163,11 @@ namespace DotBlog.Droid.Renderer
         [Obsolete]
         public void SaveAndView(string fileName, string contentType, MemoryStream stream)
         {
-            string exception = string.Empty;
             string root = System.IO.Path.Combine(Application.Context.GetExternalFilesDir("").AbsolutePath, "Documents_Sydaren");
 
             if (!System.IO.File.Exists(root)){
                 System.IO.Directory.CreateDirectory(root);
             }
-
-            string filePath = System.IO.Path.Combine(root, fileName);
 
             Java.IO.File myFilePath = new Java.IO.File(root, fileName);
 
@@ -197,9 +190,8 @@ namespace DotBlog.Droid.Renderer
                     outs.Close();
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
-                e.ToString();
                 return;
             }
 
@@ -551,7 +543,6 @@ namespace DotBlog.Droid.Renderer
 
         public void OnReceiveValue(Java.Lang.Object value)
         {
-            var returnValue = (string)value;
         }
     }
 }

@@ -6,7 +6,6 @@ namespace Java.Lang
 {
     public class Object
     {
-        public static explicit operator string(Object value) => value?.ToString();
     }
 
     public sealed class String : Object
