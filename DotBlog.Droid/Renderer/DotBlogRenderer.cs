@@ -203,9 +203,9 @@ namespace DotBlog.Droid.Renderer
                 Intent intent = new Intent(Intent.ActionView);
                 intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
 
-                var pi = FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".provider", myFilePath);
+                var contentUri = FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".provider", myFilePath);
 
-                intent.SetDataAndType(pi, mimeType);
+                intent.SetDataAndType(contentUri, mimeType);
                 intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 
                 _context.StartActivity(Intent.CreateChooser(intent, "Choisir App").AddFlags(ActivityFlags.NewTask));
@@ -288,12 +288,12 @@ namespace DotBlog.Droid.Renderer
 
     public class CustomDownloadListener : Java.Lang.Object, IDownloadListener
     {
-        private Context cont;
+        private Context _context;
         DotBlogRenderer _renderer;
 
         public CustomDownloadListener(Context context, DotBlogRenderer renderer)
         {
-            this.cont = context;
+            this._context = context;
             this._renderer = renderer; 
         }
 
